@@ -25,7 +25,7 @@ namespace FirmwareLoader
         // Holds the firmware
         FirmwareWrapper m_firmware = new FirmwareWrapper();
         // Holds the currently selected communication interface
-        Communication m_communication = Communication.IXXAT_CAN;
+        Communication m_communication = Communication.CAN;
         string m_sProduct = "";
         string m_sComponent = "";
         string m_sProductType = "";
@@ -246,27 +246,27 @@ namespace FirmwareLoader
             // Enable / disable comm
             foreach (Communication comm in commTypes)
             {
-                if (comm == Communication.IXXAT_CAN)
+                if (comm == Communication.CAN)
                 {
                     // Guards against a second CAN entry if the product lists the CAN type more
                     // than once.
                     if (comboCommunication.Items.Contains("IXXAT USB-to-CAN Compact") == false)
                     {
                         comboCommunication.Items.Add("IXXAT USB-to-CAN Compact");
-                        if (commDefault == Communication.IXXAT_CAN)
+                        if (commDefault == Communication.CAN)
                         {
                             comboCommunication.SelectedItem = "IXXAT USB-to-CAN Compact";
                         }
                     }
                 }
-                else if (comm == Communication.UART)
+                else if (comm == Communication.USB)
                 {
                     List<string> availableComPorts = GetAvailableComPorts();
                     foreach (string availComPort in availableComPorts)
                     {
                         comboCommunication.Items.Add(availComPort);
                     }
-                    if (commDefault == Communication.UART && availableComPorts.Count > 0)
+                    if (commDefault == Communication.USB && availableComPorts.Count > 0)
                     {
                         comboCommunication.SelectedItem = availableComPorts[0];
                     }
@@ -453,7 +453,7 @@ namespace FirmwareLoader
             // below re-enables it.
             EnableTargetSelections(false);            
             // Open communication interface
-            if (m_communication == Communication.IXXAT_CAN)
+            if (m_communication == Communication.CAN)
             {
                 // m_iSpeed is the index set in ChangedSpeed (0 to 3 for 125 to 1000 kbit).
                 if (m_firmware.OpenCAN(0, m_iSpeed, 1) == false)
@@ -515,11 +515,11 @@ namespace FirmwareLoader
                 if (algorithm >= 0)
                 {
                     AddToLog("Updating firmware...");
+                    // Resetting to 0 before the call makes the wait loop depend only on callbacks
+                    // raised during Flash or after it, not on a stale value from an earlier step.
+                    m_iProgress = 0;
                     // Flash! Blocking call.
                     m_firmware.Flash(algorithm, m_sFile, txCanId, rxCanId);
-                    // Resetting to 0 makes the wait loop depend only on callbacks raised after
-                    // Flash returns or during it, not on a stale 100 from an earlier run.
-                    m_iProgress = 0;
                     // Give the firmware .dll some time to warn or inform via the FlashCallback-function.
                     while (m_iProgress != -1 && m_iProgress != 100)
                     {
@@ -777,7 +777,7 @@ namespace FirmwareLoader
                 {
                     comboSpeed.Items.Add(speed);
                 }
-                m_communication = Communication.IXXAT_CAN;
+                m_communication = Communication.CAN;
                 // The address fields are enabled for CAN only. Over UART the address entered for
                 // CAN remains in m_iAddress.
                 textAddress.IsEnabled = true;
@@ -790,7 +790,7 @@ namespace FirmwareLoader
                 // UART offers a single fixed speed. ChangedSpeed ignores it, so m_iSpeed keeps its
                 // last CAN value.
                 comboSpeed.Items.Add("38400");
-                m_communication = Communication.UART;
+                m_communication = Communication.USB;
                 textAddress.IsEnabled = false;
                 buttonMinus.IsEnabled = false;
                 buttonPlus.IsEnabled = false;
