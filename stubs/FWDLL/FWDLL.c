@@ -19,7 +19,6 @@ static const int canSpeeds[] = { 125, 250, 500, 1000 };
 
 static enum Interface openInterface = NONE;
 static char lastError[TEXT_MAX] = "";
-static int hasError = 0;
 static Callback callback = NULL;
 static int targetWritten = 0;
 static char targetPartNumber[TEXT_MAX] = "";
@@ -34,7 +33,6 @@ static void Report(int progress, const char *text)
 static int Fail(const char *text)
 {
     snprintf(lastError, sizeof lastError, "%s", text);
-    hasError = 1;
     Report(-1, lastError);
     return -1;
 }
@@ -116,7 +114,7 @@ int GetDllVersion(void)
 
 int GetLastErrorDescription(char *errorStr)
 {
-    if (!hasError)
+    if (lastError[0] == '\0')
         return -1;
     CopyText(errorStr, lastError, TEXT_MAX);
     return 0;
