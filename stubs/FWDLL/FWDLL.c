@@ -30,19 +30,19 @@ static void Report(int progress, const char *text)
         callback(progress, text, (int)strlen(text));
 }
 
-static int Fail(const char *text)
-{
-    snprintf(lastError, sizeof lastError, "%s", text);
-    Report(-1, lastError);
-    return -1;
-}
-
 static void CopyText(char *dest, const char *src, int max)
 {
     if (max <= 0)
         return;
     strncpy(dest, src, (size_t)max - 1);
     dest[max - 1] = '\0';
+}
+
+static int Fail(const char *text)
+{
+    CopyText(lastError, text, TEXT_MAX);
+    Report(-1, lastError);
+    return -1;
 }
 
 static int HexByte(const char *s)
@@ -198,7 +198,7 @@ int Update(int algorithm, const char *sourceFile, unsigned int canIdTx, unsigned
         snprintf(text, sizeof text, "%d%%", progress);
         Report(progress, text);
     }
-    snprintf(targetPartNumber, sizeof targetPartNumber, "%s", partNumber);
+    CopyText(targetPartNumber, partNumber, TEXT_MAX);
     targetControllerType = (unsigned char)algorithm;
     targetWritten = 1;
     return 0;
