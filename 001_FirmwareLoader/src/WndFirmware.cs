@@ -452,6 +452,8 @@ namespace FirmwareLoader
             // Disabling groupTarget also marks an update as running for OnClosing. Every exit path
             // below re-enables it.
             EnableTargetSelections(false);            
+            // Clear a -1 left by an earlier update, so the check after opening sees only this open.
+            m_iProgress = 0;
             // Open communication interface
             if (m_communication == Communication.CAN)
             {

@@ -141,7 +141,7 @@ namespace FWDLLNet
 			// given no length, so its text is expected to fit within that capacity.
 			System.Text.StringBuilder errorStr = new System.Text.StringBuilder(255);
 
-			if (OpenCANCommunication(channel, canSpeed, 1) < 0)
+			if (OpenCANCommunication(channel, canSpeed, extended) < 0)
 			{
 		        // A negative result from GetLastErrorDescription means no description could be
 		        // read, so a fixed message is printed instead.

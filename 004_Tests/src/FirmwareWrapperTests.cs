@@ -50,6 +50,9 @@ namespace Tests
             Assert.True(m_firmware.OpenCAN(0, 2, 1));
             Assert.Contains((0, "CAN channel 0 opened at 500 kbit/s (extended ids)"), m_reports);
             Assert.True(m_firmware.Close());
+            Assert.True(m_firmware.OpenCAN(1, 0, 0));
+            Assert.Contains((0, "CAN channel 1 opened at 125 kbit/s"), m_reports);
+            Assert.True(m_firmware.Close());
             Assert.True(m_firmware.OpenUART(7, 0));
             Assert.Contains((0, "COM7 opened at 38400 baud"), m_reports);
             Assert.True(m_firmware.Close());
