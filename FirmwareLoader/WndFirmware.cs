@@ -44,7 +44,7 @@ namespace FirmwareLoader
             InitializeComponent();
 
             // Set title
-            Title = string.Format("{0} {1}.{2} {3}", "Cydazo Firmware Loader", System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.Major.ToString(), System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.Minor.ToString(), "402209.003");
+            Title = string.Format("{0} {1}.{2} {3}", "Cydazo Firmware Loader", Assembly.GetExecutingAssembly().GetName().Version.Major, Assembly.GetExecutingAssembly().GetName().Version.Minor, "402209.003");
             
             // Subscribe to callback
             m_firmware.FirmwareStateChanged += FlashCallback;
@@ -120,7 +120,7 @@ namespace FirmwareLoader
             if (progress <= 0)
             {
                 // Post to log
-                AddToLog(string.Format("{0}", description));
+                AddToLog(description);
             }
             // Update progressbar
             if (progress >= 0 && progress <= 100)
@@ -190,7 +190,7 @@ namespace FirmwareLoader
                                 port.Close();
                             }
                         }
-                        catch (Exception exp)
+                        catch (Exception)
                         {
                             // Port does not work
                         }
@@ -198,7 +198,7 @@ namespace FirmwareLoader
                 }
                 return comPortNames;
             }
-            catch (ManagementException exp)
+            catch (ManagementException)
             {
                 return comPortNames;
             }
@@ -327,16 +327,16 @@ namespace FirmwareLoader
         {
             try
             {
-                int xVal = int.Parse(textAddress.Text);
+                int iAddress = int.Parse(textAddress.Text);
                 // Increment stops at 255, the largest value that fits the address byte. Values at
                 // or below 0 are left unchanged.
-                if (xVal < 255 && xVal > 0)
+                if (iAddress < 255 && iAddress > 0)
                 {
-                    xVal++;
+                    iAddress++;
                 }
-                textAddress.Text = xVal.ToString();
+                textAddress.Text = iAddress.ToString();
             }
-            catch (Exception exp)
+            catch (Exception)
             {
                 // Do nothing
             }
@@ -352,22 +352,22 @@ namespace FirmwareLoader
             textAddress.ToolTip = string.Format("Address range = {0} - {1}", addrRange.low, addrRange.high);
             try
             {
-                int xVal = int.Parse(textAddress.Text);
+                int iAddress = int.Parse(textAddress.Text);
                 // 255 is accepted even outside the product range, alongside any address within low
                 // to high.
-                if ((xVal <= addrRange.high && xVal >= addrRange.low) || xVal == 255)
+                if ((iAddress <= addrRange.high && iAddress >= addrRange.low) || iAddress == 255)
                 {
                     textAddress.Background = Brushes.White;
                     // m_iAddress is only updated on valid input, so an invalid entry keeps the
                     // last valid address.
-                    m_iAddress = xVal;
+                    m_iAddress = iAddress;
                 }
                 else
                 {
                     textAddress.Background = Brushes.Red;
                 }
             }
-            catch (Exception exp)
+            catch (Exception)
             {
                 textAddress.Background = Brushes.Red;
             }
@@ -467,13 +467,12 @@ namespace FirmwareLoader
             }
             else
             {
-                string sPost = m_sCommunication;
                 // Strips the first three characters of the port name, so "COM7" gives port number
                 // 7. Names that do not parse abort the flash through the catch.
-                sPost = sPost.Remove(0, 3);
+                string sPort = m_sCommunication.Remove(0, 3);
                 try
                 {
-                    int iPort = Int32.Parse(sPost);
+                    int iPort = Int32.Parse(sPort);
                     if (m_firmware.OpenUART(iPort, 0) == false)
                     {
                         // Re-enable selection
@@ -481,7 +480,7 @@ namespace FirmwareLoader
                         return;
                     }
                 }
-                catch (Exception exp)
+                catch (Exception)
                 {
                     // Re-enable selection
                     EnableTargetSelections(true);
@@ -656,7 +655,7 @@ namespace FirmwareLoader
                     msg.systemIndex = (byte)m_iAddress;
                     if (m_firmware.GetTargetControllerType(msg.function, msg.system, msg.systemIndex, msg.subSystem, msg.subSystemIndex, msg.dataPoint, msg.dataElement, out controllerType))
                     {
-                        targetId = (int)controllerType;
+                        targetId = controllerType;
                         bGotTargetType = true;
                     }
                 }
@@ -747,8 +746,7 @@ namespace FirmwareLoader
             bool? result = wndTarget.ShowDialog();
             if (result == true)
             {
-                string algorithm = "";
-                algorithm = wndTarget.Algorithm;
+                string algorithm = wndTarget.Algorithm;
                 // A dialog confirmed with nothing selected passes a null name to the lookup.
                 return m_products.GetTargetIdFromName(m_sProduct, m_sProductType, m_sComponent, algorithm);
             }
@@ -859,16 +857,16 @@ namespace FirmwareLoader
         {
             try
             {
-                int xVal = int.Parse(textAddress.Text);
+                int iAddress = int.Parse(textAddress.Text);
                 // Decrement stops at 1. Lower or invalid text is written back unchanged, or
                 // ignored if it cannot be parsed.
-                if (xVal > 1)
+                if (iAddress > 1)
                 {
-                    xVal--;
+                    iAddress--;
                 }
-                textAddress.Text = xVal.ToString();
+                textAddress.Text = iAddress.ToString();
             }
-            catch (Exception exp)
+            catch (Exception)
             {
                 // Do nothing
             }
